@@ -125,10 +125,10 @@ public class InitializeBoard : MonoBehaviour
         }
 
         LevelSet();
+        sceneControl.currentTime = sceneControl.playTime;
 
         if (sceneControl.levelType == LevelType.Time)
         {
-            sceneControl.currentTime = sceneControl.playTime;
             sceneControl.SetBgTarget();
             sceneControl.SetLevelText(level);
             sceneControl.bgm.ControlPitch(sceneControl.levelType);

@@ -1,0 +1,6 @@
+public enum LevelType
+{
+    Arcade,
+    Strategy,
+    Time
+}
