@@ -83,7 +83,7 @@ public static class Game
         return new Vector2((col - (Board.boardSizeCol - 1) / 2f) * step, ((Board.boardSizeRow - 1) / 2f - row) * step);
     }
 
-    static Dictionary<(int, int), BlockInfo> Pieces()
+    public static Dictionary<(int, int), BlockInfo> Pieces()
     {
         var cells = new Dictionary<(int, int), BlockInfo>();
         float step = BlockLength * 1.25f;

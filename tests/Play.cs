@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// One run of the start program: its own saved prefs file, the commands typed, the lines printed.
+/// </summary>
+public sealed class Play : IDisposable
+{
+    readonly string prefs = Path.GetTempFileName();
+    readonly StringWriter output = new StringWriter();
+
+    public Play(params string[] saved)
+    {
+        File.WriteAllLines(prefs, saved);
+        Environment.SetEnvironmentVariable("PLAYERPREFS", prefs);
+        Engine.Out = output;
+        Game.Start();
+    }
+
+    /// <summary>Runs the commands and returns what they printed.</summary>
+    public string Do(params string[] commands)
+    {
+        int from = output.GetStringBuilder().Length;
+        foreach (string command in commands)
+            Game.Run(command);
+        return output.ToString().Substring(from);
+    }
+
+    /// <summary>From the Logo to a built level of that mode.</summary>
+    public string Level(string mode) => Do("wait 3", $"click MenuControl.Level{mode}Start", "wait 2.5");
+
+    public string Saved => File.ReadAllText(prefs);
+
+    public static T Find<T>() => Engine.Live().Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
+
+    public static LoadData Data => ((GameObject)Resources.Load("Data", typeof(GameObject))).GetComponent<LoadData>();
+
+    public static InitializeBoard Board => Find<InitializeBoard>();
+
+    public static BlockInfo At(int row, int col) => Game.Pieces()[(row, col)];
+
+    /// <summary>
+    /// Stops the frame, puts a plain ball at that cell (swapping places with the piece there) and gives
+    /// it the colour it will meet going that way, or another one.
+    /// </summary>
+    public static BlockInfo Ball(int row, int col, Vector2 way, bool matching = true)
+    {
+        Find<Edge>().edgeMoveSpeed = 0;
+        BlockInfo here = At(row, col);
+        BlockInfo ball = here.GetType() == typeof(BlockInfo) ? here : Game.Pieces().Values.First(b => b.GetType() == typeof(BlockInfo));
+        Swap(ball, here);
+        Color side = Find<Edge>().GetEdgeColor(ball.transform.position, way);
+        ColorControl colors = Find<ColorControl>();
+        ball.blockColor = matching ? side : side == colors.red ? colors.blue : colors.red;
+        return ball;
+    }
+
+    public static void Swap(Component a, Component b) =>
+        (a.transform.position, b.transform.position) = (b.transform.position, a.transform.position);
+
+    public void Dispose()
+    {
+        Engine.Out = Console.Out;
+        File.Delete(prefs);
+    }
+}
