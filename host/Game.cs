@@ -77,7 +77,7 @@ public static class Game
     static float BlockLength => Board.Blocks[0].GetComponent<SpriteRenderer>().bounds.size.x;
 
     /// <summary>World position of a board cell, as InitializeBoard lays the board out around the screen's centre.</summary>
-    static Vector2 CellPosition(int row, int col)
+    public static Vector2 CellPosition(int row, int col)
     {
         float step = BlockLength * 1.25f;
         return new Vector2((col - (Board.boardSizeCol - 1) / 2f) * step, ((Board.boardSizeRow - 1) / 2f - row) * step);

@@ -45,19 +45,33 @@ public sealed class Play : IDisposable
     public static BlockInfo At(int row, int col) => Game.Pieces()[(row, col)];
 
     /// <summary>
-    /// Stops the frame, puts a plain ball at that cell (swapping places with the piece there) and gives
-    /// it the colour it will meet going that way, or another one.
+    /// Stops the frame, puts the piece (a plain ball if none is given) at that cell, swapping places
+    /// with the piece there, and gives it the colour it will meet going that way, or another one.
     /// </summary>
-    public static BlockInfo Ball(int row, int col, Vector2 way, bool matching = true)
+    public static BlockInfo Ball(int row, int col, Vector2 way, bool matching = true, BlockInfo piece = null)
     {
         Find<Edge>().edgeMoveSpeed = 0;
-        BlockInfo here = At(row, col);
-        BlockInfo ball = here.GetType() == typeof(BlockInfo) ? here : Game.Pieces().Values.First(b => b.GetType() == typeof(BlockInfo));
-        Swap(ball, here);
-        Color side = Find<Edge>().GetEdgeColor(ball.transform.position, way);
+        Engine.Step();
+        Game.Pieces().TryGetValue((row, col), out BlockInfo here);
+        piece ??= here?.GetType() == typeof(BlockInfo) ? here : Game.Pieces().Values.First(b => b.GetType() == typeof(BlockInfo));
+        if (here != null)
+            Swap(piece, here);
+        piece.transform.position = Game.CellPosition(row, col);
+        Color side = Find<Edge>().GetEdgeColor(piece.transform.position, way);
         ColorControl colors = Find<ColorControl>();
-        ball.blockColor = matching ? side : side == colors.red ? colors.blue : colors.red;
-        return ball;
+        piece.blockColor = matching ? side : side == colors.red ? colors.blue : colors.red;
+        return piece;
+    }
+
+    /// <summary>A new piece from that prefab in place of the one at the cell, as the skills make them.</summary>
+    public static BlockInfo Replace(int row, int col, GameObject prefab)
+    {
+        BlockInfo old = At(row, col);
+        GameObject piece = UnityEngine.Object.Instantiate(prefab, old.transform.position, Quaternion.identity);
+        Board.liveBlocks.Add(piece);
+        old.DestroyBlockNoDetect();
+        Engine.Step();
+        return piece.GetComponent<BlockInfo>();
     }
 
     public static void Swap(Component a, Component b) =>
