@@ -22,13 +22,16 @@ public sealed class Play : IDisposable
         Game.Start();
     }
 
-    /// <summary>Runs the commands and returns what they printed.</summary>
+    int seen;
+
+    /// <summary>Runs the commands and returns what was printed since the last call.</summary>
     public string Do(params string[] commands)
     {
-        int from = output.GetStringBuilder().Length;
         foreach (string command in commands)
             Game.Run(command);
-        return output.ToString().Substring(from);
+        string printed = output.ToString().Substring(seen);
+        seen += printed.Length;
+        return printed;
     }
 
     /// <summary>From the Logo to a built level of that mode.</summary>
@@ -81,5 +84,6 @@ public sealed class Play : IDisposable
     {
         Engine.Out = Console.Out;
         File.Delete(prefs);
+        Assert.DoesNotContain("exception in", output.ToString());
     }
 }

@@ -67,7 +67,7 @@ public class PlayTests
         play.Level("Strategy");
         var holes = Game.Pieces().Values.OfType<BlackholeInfo>().ToArray();
         Play.Swap(holes[0], Play.At(0, 1));
-        Play.Swap(holes[1], Play.At(5, 3));
+        Play.Swap(holes[1], Play.At(5, 5));
         BlockInfo ball = Play.Ball(0, 0, Vector2.right);
         ball.speed = 3;
         Assert.Contains("sound blackhole", play.Do("swipe 0 0 right", "wait 0.2"));
@@ -172,5 +172,39 @@ public class PlayTests
         Assert.Contains("text Time: 60", shown);
         Assert.Equal(Color.black, Play.Find<BackgroundColor>().background.color);
         Assert.Equal(25, Game.Pieces().Count);
+    }
+
+    [Fact]
+    public void ComboSettlesByItsThresholds()
+    {
+        using var play = new Play();
+        play.Level("Arcade");
+        Combo combo = Play.Find<Combo>();
+        (combo.highScore1, combo.highScore2) = (3, 5);
+        combo.StartCombo(2);
+        string shown = play.Do("wait 2.5");
+        Assert.Contains("anim Combo play ComboFinish", shown);
+        Assert.DoesNotContain("Score", shown);
+
+        combo.StartCombo(2);
+        combo.StartCombo(1);
+        Assert.Contains("anim Combo trigger ComboH1", play.Do("wait 0.1"));
+        combo.StartCombo(3);
+        Assert.Contains("anim Combo trigger ComboH2", play.Do("wait 0.1"));
+        shown = play.Do("wait 2.5");
+        Assert.Contains("achievement combo 6", shown);
+        Assert.Contains("text Score: 18", shown);
+    }
+
+    [Fact]
+    public void StrategyComboEndsWithTheNextSingleBallMove()
+    {
+        using var play = new Play("Level_Strategy=1");
+        play.Level("Strategy");
+        Combo combo = Play.Find<Combo>();
+        combo.StartCombo(3);
+        Assert.DoesNotContain("achievement", play.Do("wait 5"));
+        combo.StartCombo(1);
+        Assert.Contains("achievement combo 3", play.Do("wait 0.1"));
     }
 }
