@@ -51,9 +51,9 @@ public static class Game
             }
             Engine.Print("unknown command: " + line);
         }
-        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is KeyNotFoundException || e is NullReferenceException)
+        catch (Exception e)
         {
-            Engine.Print($"cannot do '{line}' here ({e.Message})");
+            Engine.Print($"cannot do '{line}' here ({(e.InnerException ?? e).Message})");
         }
     }
 

@@ -118,8 +118,7 @@ public static class Scenes
         return Asset(go);
     }
 
-    static Color[] Shades(float k) => new[] { red, green, blue, yellow }
-        .Select(c => new Color(c.r * k + (k > 1 ? 1 - 1 / k : 0), c.g * k + (k > 1 ? 1 - 1 / k : 0), c.b * k + (k > 1 ? 1 - 1 / k : 0))).ToArray();
+    static Color[] Shades(Color toward, float t) => new[] { red, green, blue, yellow }.Select(c => Color.Lerp(c, toward, t)).ToArray();
 
     static void Level()
     {
@@ -191,7 +190,7 @@ public static class Scenes
             board.arrowBalls[i].GetComponent<ArrowBlockInfo>().arrowDirection = directions[i];
 
         (colors.red, colors.green, colors.blue, colors.yellow) = (red, green, blue, yellow);
-        Color[] light = Shades(1.25f), dark = Shades(0.45f);
+        Color[] light = Shades(new Color(1, 1, 1), 0.4f), dark = Shades(Color.black, 0.55f);
         (colors.lightRed, colors.lightGreen, colors.lightBlue, colors.lightYellow) = (light[0], light[1], light[2], light[3]);
         (colors.bgRed, colors.bgGreen, colors.bgBlue, colors.bgYellow) = (dark[0], dark[1], dark[2], dark[3]);
         colors.bgGrey = new Color(0.3f, 0.3f, 0.3f);
