@@ -13,7 +13,7 @@ public class BackgroundColor : MonoBehaviour {
     
     void Start() {
         colorControl = GameObject.FindGameObjectWithTag("GameController").GetComponent<ColorControl>();
-        bgGrey = colorControl.grey;
+        bgGrey = colorControl.bgGrey;
 
         Color[] color = new Color[] { colorControl.bgBlue, colorControl.bgGreen, colorControl.bgRed, colorControl.bgYellow };
         BackgroundChange(color[Random.Range(0, color.Length)]);

@@ -181,9 +181,9 @@ public class Combo : MonoBehaviour
             comboText.color = comboCircle2.color;
         }
         
-        if (comboNum > highScore2)
+        if (comboNum >= highScore2)
         {
-            // Beyond highScore2 the ring and text take the highCombo colour; EndCombo puts the
+            // From highScore2 on the ring and text take the highCombo colour; EndCombo puts the
             // ring colour back.
             comboText.color = comboCircle2.color = highCombo;
         }
@@ -259,11 +259,14 @@ public class Combo : MonoBehaviour
     IEnumerator ComboToScore()
     {
         anim.Play("ComboScore");
+        // The animator takes the new state at its next update, so the first check waits a frame.
+        yield return null;
         while(true)
         {
-            // Waits until the animator leaves the ComboToScore state before scoring, so points
-            // arrive after the animation.
-            if(!anim.GetCurrentAnimatorStateInfo(0).IsName("ComboToScore"))
+            // Waits until the ComboScore state has played through or been left before scoring, so
+            // points arrive after the animation.
+            AnimatorStateInfo info = anim.GetCurrentAnimatorStateInfo(0);
+            if(!info.IsName("ComboScore") || info.normalizedTime >= 1)
             {
                 //達到第二高 Combo 點，額外加上 Combo 數字 × 2
                 if (comboNum >= highScore2)

@@ -7,7 +7,7 @@ public class Edge : MonoBehaviour
     //外框移動速度
     public float edgeMoveSpeed;
     /// <summary>
-    /// Starts at 0, so the first Lerp step counts time since the scene began.
+    /// Set in Start, so the first Lerp step counts time since the frame began to move.
     /// </summary>
     protected float startTime;
     //點
@@ -29,6 +29,7 @@ public class Edge : MonoBehaviour
         barHeight = sceneControl.buttonHeight;
         SetPoints();
         CauculateLines();
+        startTime = Time.time;
         StartCoroutine(MoveCoroutine());
     }
 

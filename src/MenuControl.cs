@@ -67,9 +67,9 @@ public class MenuControl : MonoBehaviour
 
     void DetectCoinNum()
     {
-        if (PlayerPrefs.GetInt("Coin") >= 200)
+        if (PlayerPrefs.GetInt("Coin") >= 200 && !PlayerPrefs.HasKey("Level_Strategy"))
         {
-            PlayerPrefs.SetInt("Level_Strategy", 1);
+            PlayerPrefs.SetInt("Level_Strategy", 2);
         }
     }
 

@@ -58,9 +58,9 @@ public class PreloadAds : MonoBehaviour
 
     public void Test()
     {
-        Together.TGSDK.ShowAdScene(adsID_DoubleCoin);
         if (Together.TGSDK.CouldShowAd(adsID_DoubleCoin))
         {
+            Together.TGSDK.ShowAdScene(adsID_DoubleCoin);
             Together.TGSDK.ShowTestView(adsID_DoubleCoin);
             Together.TGSDK.AdCloseCallback = (ret) =>
             {

@@ -30,8 +30,8 @@ public class MenuTests
     public void TwoHundredCoinsUnlockStrategy()
     {
         using var play = new Play("Coin=200");
-        Assert.Contains("Breathe_Strategy=True", play.Do("wait 3"));
-        Assert.Contains("scene Level", play.Do("click MenuControl.LevelStrategyStart", "wait 2"));
+        Assert.Contains("text LockPanelTitle: Strategy unlocked", play.Do("wait 3"));
+        Assert.Contains("scene Level", play.Do("click MenuControl.LockPanelReturn", "click MenuControl.LevelStrategyStart", "wait 2"));
         Assert.Equal(LevelType.Strategy, Play.Data.levelType);
         Assert.Contains("Level_Strategy=1", play.Saved);
     }

@@ -69,6 +69,7 @@ public class PlayTests
         Play.Swap(holes[0], Play.At(0, 1));
         Play.Swap(holes[1], Play.At(5, 5));
         BlockInfo ball = Play.Ball(0, 0, Vector2.right);
+        ball.blockColor = Play.Find<Edge>().GetEdgeColor(holes[1].transform.position, Vector2.right);
         ball.speed = 3;
         Assert.Contains("sound blackhole", play.Do("swipe 0 0 right", "wait 0.2"));
         Assert.Equal(holes[1].transform.position.y, ball.transform.position.y, 3);
@@ -90,9 +91,8 @@ public class PlayTests
 
         Play.Ball(0, 0, Vector2.up);
         Assert.Contains("text ComboText: 7", play.Do("swipe 0 0 up", "wait 0.5"));
-        shown = play.Do("wait 2.5");
-        Assert.Contains("achievement combo 7", shown);
-        Assert.Contains("text Score: 15", shown);
+        Assert.Contains("achievement combo 7", play.Do("wait 2.5"));
+        Assert.Contains("text Score: 15", play.Do("wait 1"));
     }
 
     [Fact]
@@ -119,7 +119,7 @@ public class PlayTests
         play.Do("wait 60");
         Assert.Contains("Coin=200", play.Saved);
         SceneManager.LoadScene("Menu");
-        Assert.Contains("Breathe_Strategy=True", play.Do("wait 0.1"));
+        Assert.Contains("text LockPanelTitle: Strategy unlocked", play.Do("wait 0.1"));
     }
 
     [Fact]
@@ -191,9 +191,8 @@ public class PlayTests
         Assert.Contains("anim Combo trigger ComboH1", play.Do("wait 0.1"));
         combo.StartCombo(3);
         Assert.Contains("anim Combo trigger ComboH2", play.Do("wait 0.1"));
-        shown = play.Do("wait 2.5");
-        Assert.Contains("achievement combo 6", shown);
-        Assert.Contains("text Score: 18", shown);
+        Assert.Contains("achievement combo 6", play.Do("wait 2.5"));
+        Assert.Contains("text Score: 18", play.Do("wait 1"));
     }
 
     [Fact]
