@@ -156,11 +156,10 @@ public class ColorControl : MonoBehaviour
         timeRed.transform.FindChild("Circle").GetComponent<SpriteRenderer>().color = color;
         // main is a struct handle, so setting startColor through this local copy still changes the
         // particle system itself.
-        var temp = particleRed.GetComponent<ParticleSystem>().main;
-        var temp2 = particleRed2.GetComponent<ParticleSystem>().main;
-        ParticleSystem.MinMaxGradient gradient2 = gradient;
-        temp2.startColor = gradient2;
-        temp.startColor = gradient2;
+        var main = particleRed.GetComponent<ParticleSystem>().main;
+        var main2 = particleRed2.GetComponent<ParticleSystem>().main;
+        main2.startColor = gradient;
+        main.startColor = gradient;
 
 
         color = blue;
@@ -183,11 +182,10 @@ public class ColorControl : MonoBehaviour
         color = lightBlue;
         timeBlue.transform.FindChild("Circle (1)").GetComponent<SpriteRenderer>().color = color;
         timeBlue.transform.FindChild("Circle").GetComponent<SpriteRenderer>().color = color;
-        temp = particleBlue.GetComponent<ParticleSystem>().main;
-        temp2 = particleBlue2.GetComponent<ParticleSystem>().main;
-        gradient2 = gradient;
-        temp2.startColor = gradient2;
-        temp.startColor = gradient2;
+        main = particleBlue.GetComponent<ParticleSystem>().main;
+        main2 = particleBlue2.GetComponent<ParticleSystem>().main;
+        main2.startColor = gradient;
+        main.startColor = gradient;
 
         color = green;
         boomGreen.transform.FindChild("Circle (1)").GetComponent<SpriteRenderer>().color = color;
@@ -209,11 +207,10 @@ public class ColorControl : MonoBehaviour
         color = lightGreen;
         timeGreen.transform.FindChild("Circle (1)").GetComponent<SpriteRenderer>().color = color;
         timeGreen.transform.FindChild("Circle").GetComponent<SpriteRenderer>().color = color;
-        temp = particleGreen.GetComponent<ParticleSystem>().main;
-        temp2 = particleGreen2.GetComponent<ParticleSystem>().main;
-        gradient2 = gradient;
-        temp2.startColor = gradient2;
-        temp.startColor = gradient2;
+        main = particleGreen.GetComponent<ParticleSystem>().main;
+        main2 = particleGreen2.GetComponent<ParticleSystem>().main;
+        main2.startColor = gradient;
+        main.startColor = gradient;
 
         color = yellow;
         boomYellow.transform.FindChild("Circle (1)").GetComponent<SpriteRenderer>().color = color;
@@ -235,11 +232,10 @@ public class ColorControl : MonoBehaviour
         color = lightYellow;
         timeYellow.transform.FindChild("Circle (1)").GetComponent<SpriteRenderer>().color = color;
         timeYellow.transform.FindChild("Circle").GetComponent<SpriteRenderer>().color = color;
-        temp = particleYellow.GetComponent<ParticleSystem>().main;
-        temp2 = particleYellow2.GetComponent<ParticleSystem>().main;
-        gradient2 = gradient;
-        temp2.startColor = gradient2;
-        temp.startColor = gradient2;
+        main = particleYellow.GetComponent<ParticleSystem>().main;
+        main2 = particleYellow2.GetComponent<ParticleSystem>().main;
+        main2.startColor = gradient;
+        main.startColor = gradient;
     }
 
     /// <summary>
