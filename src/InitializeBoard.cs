@@ -156,8 +156,7 @@ public class InitializeBoard : MonoBehaviour
         {
             for(int j = 0; j < boardSizeCol; j++)
             {
-                int[] newInt = { i, j };
-                skillPosition.Add(newInt);
+                skillPosition.Add(new int[] { i, j });
             }
         }
     }
@@ -182,9 +181,7 @@ public class InitializeBoard : MonoBehaviour
         float oneBlockLength = (Camera.main.WorldToScreenPoint(new Vector2(blockLength, 0)) - Camera.main.WorldToScreenPoint(new Vector2(0, 0))).magnitude;
 
         Vector2 point = new Vector2((Screen.width - screenWidth) * 0.5f + oneBlockLength * 0.5f, (Screen.height - screenHeight) * 0.5f + screenHeight - oneBlockLength * 0.5f);
-        Vector2 startPosition = Camera.main.ScreenToWorldPoint(point);
-
-        return startPosition;
+        return Camera.main.ScreenToWorldPoint(point);
     }
 
     IEnumerator CreateBlock()
